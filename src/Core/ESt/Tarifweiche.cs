@@ -1,5 +1,4 @@
 using System;
-using KompaktRechner.Core.Shared;
 
 namespace KompaktRechner.Core.ESt
 {

@@ -5,7 +5,7 @@ namespace KompaktRechner.Core.LSt
 {
     public class PAP2018 : PAP
     {
-        public override void LST(PAP.PAPEingabe param)
+        public override void LST(PAPEingabe param)
         {
             this.af = param.AF;
             this.ajahr = param.AJAHR;

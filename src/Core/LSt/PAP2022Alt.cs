@@ -1,5 +1,3 @@
-using KompaktRechner.Core.SolutionElements;
-
 namespace KompaktRechner.Core.LSt
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using KompaktRechner.Core.Domain;
 using System;
 
 namespace KompaktRechner.Core.LSt

@@ -907,17 +907,17 @@ namespace KompaktRechner.Rechner.Nettolohn
             {
                 // KRV is 1 for the east, 0 for the west, and 2 when there is no statutory pension
                 // insurance.
-                pa.KRV = bundesland.Ost == 1 ? (decimal)1 : decimal.Zero;
+                pa.KRV = bundesland.Ost == 1 ? 1 : 0;
             }
             else
             {
-                pa.KRV = (decimal)2;
+                pa.KRV = 2;
             }
             pa.PKV = pkv.PKV;
             // ab 2024 PVZ-Übergangsfrist für KVJ nach 1992 und PV-Beitragssatzabschlag Kinder 2-5
             if (jahr < jahr2024)
             {
-                pa.PVZ = pflegeversicherungArt == KompaktRechner.Domain.Pflegeversicherung.MIT_ZUSCHLAG_FÜR_KINDERLOSE ? (decimal)1 : decimal.Zero;
+                pa.PVZ = pflegeversicherungArt == KompaktRechner.Domain.Pflegeversicherung.MIT_ZUSCHLAG_FÜR_KINDERLOSE ? 1 : 0;
             }
             else
             {
@@ -926,44 +926,44 @@ namespace KompaktRechner.Rechner.Nettolohn
                 switch (PflegeversicherungArt)
                 {
                     case KompaktRechner.Domain.Pflegeversicherung.MIT_ZUSCHLAG_FÜR_KINDERLOSE:
-                        pa.PVZ = (decimal)1;
+                        pa.PVZ = 1;
                         break;
                     case KompaktRechner.Domain.Pflegeversicherung.OHNE_ZUSCHLAG_FÜR_KINDERLOSE:
-                        pa.PVZ = decimal.Zero;
-                        pa.PVA = decimal.Zero;
+                        pa.PVZ = 0;
+                        pa.PVA = 0;
                         break;
                     case KompaktRechner.Domain.Pflegeversicherung.ABSCHLAG_ZWEI_KINDER:
-                        pa.PVZ = decimal.Zero;
-                        pa.PVA = (decimal)1;
+                        pa.PVZ = 0;
+                        pa.PVA = 1;
                         break;
                     case KompaktRechner.Domain.Pflegeversicherung.ABSCHLAG_DREI_KINDER:
-                        pa.PVZ = decimal.Zero;
-                        pa.PVA = (decimal)2;
+                        pa.PVZ = 0;
+                        pa.PVA = 2;
                         break;
                     case KompaktRechner.Domain.Pflegeversicherung.ABSCHLAG_VIER_KINDER:
-                        pa.PVZ = decimal.Zero;
-                        pa.PVA = (decimal)3;
+                        pa.PVZ = 0;
+                        pa.PVA = 3;
                         break;
                     case KompaktRechner.Domain.Pflegeversicherung.ABSCHLAG_FÜNF_KINDER:
-                        pa.PVZ = decimal.Zero;
-                        pa.PVA = (decimal)4;
+                        pa.PVZ = 0;
+                        pa.PVA = 4;
                         break;
                 }
             }
             // Private health and care contributions only count when PKV marks a private insurance.
             // Otherwise zero is passed.
             pa.PKPV = pa.PKV > decimal.Zero ? pkpv * HUNDERT : decimal.Zero;
-            pa.ALTER1 = mitAltersentlastungsbetrag ? (decimal)1 : decimal.Zero;
+            pa.ALTER1 = mitAltersentlastungsbetrag ? 1 : 0;
             pa.AJAHR = altersentlastungsbetragJahr;
             // R is always passed as 1.
-            pa.R = 1M;
+            pa.R = 1;
             pa.F = f;
             // The factor procedure only applies to tax class IV with a factor other than 1. In
             // that case the yearly allowance for the pay period is dropped from the tax input.
             if (f != 1 && stkl == StKl.IV)
             {
                 pa.F = f;
-                pa.AF = 1M;
+                pa.AF = 1;
                 pa.LZZFREIB = decimal.Zero;
             }
             pa.KVZ = kvz * HUNDERT;
