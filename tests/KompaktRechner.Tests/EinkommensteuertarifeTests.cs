@@ -45,6 +45,18 @@ namespace KompaktRechner.Tests
         }
 
         [Fact]
+        public void Zusatztabelle1993Und1994_In54DMStufen()
+        {
+            var tarif = Tarif(1993, 10560m);
+            Assert.True(tarif.MitZusatzTabelle);
+            Assert.Equal(30m, tarif.GemilderteEinkommensteuer);
+            Assert.Equal("Gemilderte Einkommensteuer:", tarif.ZusatzTabelleBeschriftung);
+
+            // Stufen von 33 DM: 882, 915, 948.
+            Assert.Equal(915m, Tarif(1994, 12550m).GemilderteEinkommensteuer);
+        }
+
+        [Fact]
         public void JahrAußerhalb1958Bis2025_WirdAbgelehnt()
         {
             Assert.Throws<ArgumentOutOfRangeException>(() => Tarif(1957, 30000m));

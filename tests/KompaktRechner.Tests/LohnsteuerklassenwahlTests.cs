@@ -32,5 +32,20 @@ namespace KompaktRechner.Tests
             Assert.Equal(new[] { 535.41m, 457.49m, 805.00m, 519.35m }, wahl.SteuerbeträgeSumme);
             Assert.Equal(new[] { "StKl III", "StKl V" }, wahl.GünstigsteKombination);
         }
+
+        [Fact]
+        public void ZusatzbeitragGesetzt_RechnetNeu()
+        {
+            var eingabe = Eingabe();
+            eingabe.KVZ1 = 0m;
+            eingabe.KVZ2 = 0m;
+            var wahl = new Lohnsteuerklassenwahl(eingabe);
+
+            wahl.KVZ1 = 2.5m;
+            Assert.Equal(431.00m, wahl.Steuerbeträge1[Lohnsteuerklassenwahl.IV]);
+            wahl.KVZ2 = 2.5m;
+            Assert.Equal(104.41m, wahl.Steuerbeträge2[Lohnsteuerklassenwahl.IV]);
+            Assert.Equal(0.970m, wahl.F);
+        }
     }
 }

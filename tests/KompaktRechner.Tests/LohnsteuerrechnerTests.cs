@@ -93,6 +93,26 @@ namespace KompaktRechner.Tests
         }
 
         [Fact]
+        public void Rentenversicherung2025_OstVersichertUndNichtVersichert()
+        {
+            var rechner = Rechner2025(4000m, StKl.I);
+            rechner.Bundesland = Bundesland.Thüringen;
+            // Wie im Westen: zvE 48000 - 1266 - 4464 - 4824 = 37446.
+            Assert.Equal(553.91m, rechner.Analyse.Lohnsteuer);
+
+            rechner.RVGesetzlich = false;
+            // Ohne Rentenanteil: zvE 48000 - 1266 - 4824 = 41910.
+            Assert.Equal(673.66m, rechner.Analyse.Lohnsteuer);
+        }
+
+        [Fact]
+        public void Vorsorgepauschale_ZumEingegebenenLohn()
+        {
+            // 36000 × 9,3 % + 36000 × (7 % + 1,25 % + 1,8 %).
+            Assert.Equal(6966m, Rechner2025(3000m, StKl.I).Analyse.Vorsorgepauschale);
+        }
+
+        [Fact]
         public void JahrAußerhalbDerProgrammablaufpläne_WirdAbgelehnt()
         {
             var eingabe = new LohnsteuerEingabe { Jahr = 2015, Bruttolohn = 3000m };

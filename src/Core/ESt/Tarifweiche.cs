@@ -344,7 +344,7 @@ namespace KompaktRechner.Core.ESt
 
         private void UPTAB2021(decimal x)
         {
-            if (x < 9744)
+            if (x < 9745)
             {
                 Einkommensteuer = decimal.Zero;
                 Grenzbelastung = decimal.Zero;
@@ -631,7 +631,7 @@ namespace KompaktRechner.Core.ESt
                 decimal est = y * 974.58M;
                 est = est + 1400;
                 Einkommensteuer = Math.Floor(est * y);
-                Grenzbelastung = (1955.16M * y + 1400) / 100;
+                Grenzbelastung = (1949.16M * y + 1400) / 100;
                 return;
             }
             if (x < 52882)
@@ -858,7 +858,7 @@ namespace KompaktRechner.Core.ESt
                 decimal est = y * 265.78M;
                 est = est + 2405;
                 est = est * y;
-                Einkommensteuer = Math.Floor(est + 989);
+                Einkommensteuer = Math.Floor(est + 1016);
                 Grenzbelastung = (531.56M * y + 2405) / 100;
                 return;
             }
@@ -995,7 +995,7 @@ namespace KompaktRechner.Core.ESt
                 est = est + 2670;
                 est = est * y;
                 est = Math.Floor(est);
-                Einkommensteuer = Math.Floor(est + 957);
+                Einkommensteuer = Math.Floor(est + 1011);
                 Grenzbelastung = (202.62M * y + 2670) / 100;
                 return;
             }
@@ -1457,7 +1457,7 @@ namespace KompaktRechner.Core.ESt
             {
                 decimal y = (zxx - 30000) / 1000;
                 Einkommensteuer = Math.Floor(8223M + 407M * y + 182M / 100 * y * y - 12M / 1000 * y * y * y);
-                Grenzbelastung = (407M + 364M / 100 * y - 36M / 10000 * y * y) / 10;
+                Grenzbelastung = (407M + 364M / 100 * y - 36M / 1000 * y * y) / 10;
                 return;
             }
             // This band measures y from 24000, not from the 30000 used in the band above. It uses

@@ -149,9 +149,9 @@ namespace KompaktRechner.Core.LSt
 
         private void MPARA()
         {
-            // bbgrv and rvsatzan are only assigned when krv is below 1; with krv = 1 UPEVP sets
-            // vsp1 to 0 and never reads them.
-            if (this.krv < 1)
+            // bbgrv and rvsatzan are only assigned when krv is below 2 (insured west or east); with
+            // krv 2 or more UPEVP sets vsp1 to 0 and never reads them.
+            if (this.krv < 2)
             {
                 this.bbgrv = 96600;
                 this.rvsatzan = 0.093m;
@@ -562,7 +562,7 @@ namespace KompaktRechner.Core.LSt
 
         private void UPEVP() //oberste method BMF Bereich Vorsorgepauschale
         {
-            if (this.KRV == 1)
+            if (this.KRV > 1)
             {
                 this.vsp1 = 0;
             }

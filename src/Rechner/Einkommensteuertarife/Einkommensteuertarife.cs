@@ -244,7 +244,7 @@ namespace KompaktRechner.Rechner.Einkommensteuertarife
 
         /// <summary>
         /// Relief table: returns the reduced tax per share for the bracket holding erwerb; bounds
-        /// are exclusive upper limits, 54 wide apart from the first two brackets. Zero below the
+        /// are exclusive upper limits, 54 wide apart from the first bracket. Zero below the
         /// first bound, 100000 as an out-of-range marker above the last.
         /// </summary>
         private decimal ZTAB1993(decimal erwerb)
@@ -253,7 +253,7 @@ namespace KompaktRechner.Rechner.Einkommensteuertarife
             {
                 return 0m;
             }
-            if (erwerb < 10548)
+            if (erwerb < 10584)
             {
                 return 30;
             }
@@ -542,7 +542,10 @@ namespace KompaktRechner.Rechner.Einkommensteuertarife
             {
                 return 882;
             }
-            // This bracket is 108 wide, 12528 to 12636, so one amount covers two usual brackets.
+            if (erwerb < 12582)
+            {
+                return 915;
+            }
             if (erwerb < 12636)
             {
                 return 948;

@@ -542,6 +542,15 @@ namespace KompaktRechner.Rechner.Lohnsteuer
 
             pap.LST(eingabe);
 
+            if (bruttolohn != 0)
+            {
+                Analyse.Vorsorgepauschale = pap.VSP;
+            }
+            else
+            {
+                Analyse.Vorsorgepauschale = 0;
+            }
+
             Analyse.Lohnsteuer = Round(pap.LSTLZZ / 100, 2, MidpointRounding.AwayFromZero);
             // The unrounded sum is kept so that the marginal burden is not skewed by rounding to
             // cents.
@@ -637,17 +646,6 @@ namespace KompaktRechner.Rechner.Lohnsteuer
             // The result is a percentage: a tax increase of 24 euros on a 60-euro increase (6000
             // cents) gives 24 * 100 / 6000 = 0.4 per cent of a cent, that is 40 per cent.
             Analyse.Grenzbelastung = (summe - summe1) * 100 / diff;
-
-            if (bruttolohn != 0)
-            {
-                // VSP comes from the second, raised run, so it belongs to the wage plus diff and
-                // not to the entered wage.
-                Analyse.Vorsorgepauschale = pap.VSP;
-            }
-            else
-            {
-                Analyse.Vorsorgepauschale = 0;
-            }
         }
     }
 }

@@ -9,8 +9,8 @@ namespace KompaktRechner.Rechner.Lohnsteuerklassenwahl
 
     /// <summary>
     /// Compares a married couple's combined tax under the pairings IV/IV, III/V, V/III and IV/IV
-    /// with factor, and names the cheapest in GünstigsteKombination. Each input setter except KVZ1
-    /// and KVZ2 recomputes everything immediately.
+    /// with factor, and names the cheapest in GünstigsteKombination. Each input setter recomputes
+    /// everything immediately.
     /// </summary>
     public sealed class Lohnsteuerklassenwahl
     {
@@ -128,7 +128,7 @@ namespace KompaktRechner.Rechner.Lohnsteuerklassenwahl
         public decimal KVZ1
         {
             get => kvz1;
-            set { kvz1 = value; }
+            set { kvz1 = value; Ausgabe(); }
         }
 
         public decimal ZKF1
@@ -194,7 +194,7 @@ namespace KompaktRechner.Rechner.Lohnsteuerklassenwahl
         public decimal KVZ2
         {
             get => kvz2;
-            set { kvz2 = value; }
+            set { kvz2 = value; Ausgabe(); }
         }
 
         public decimal ZKF2

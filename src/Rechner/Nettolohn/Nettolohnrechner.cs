@@ -222,7 +222,7 @@ namespace KompaktRechner.Rechner.Nettolohn
         public decimal Zuschlag
         {
             get { return Zuschlag1; }
-            set { Zuschlag1 = value; }
+            set { Zuschlag1 = value; Ausgabe(); }
         }
 
         public bool BisJuli2023
