@@ -87,7 +87,7 @@ namespace KompaktRechner.Rechner.Nettolohn
         public NettolohnLZZ Lzz
         {
             get { return lzz; }
-            set { lzz = value; Ausgabe(); }
+            set { lzz = value; ParameterWeiche(); Ausgabe(); }
         }
 
         public StKl Stkl
@@ -1145,7 +1145,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                     {
                         SVMinijobAb2022Oktober();
                     }
-                    else if (jahr == 2022 && entgelt <= _2000)
+                    else if (jahr == jahr2023 && entgelt <= _2000)
                     {
                         SVMinijob(_520, _2000);
                     }
@@ -1166,9 +1166,9 @@ namespace KompaktRechner.Rechner.Nettolohn
 
         private void ParameterWeiche()
         {
-            // Changing the year, BisJuli2023 or Dezember2024 reloads the parameters and the tax
-            // routine. Other inputs do not, and NettolohnLZZ is read here only for 2023 and 2024.
-            // Changing Lzz alone keeps whichever routine was chosen before.
+            // Changing the year, Lzz, BisJuli2023 or Dezember2024 reloads the parameters and the
+            // tax routine. Other inputs do not, and NettolohnLZZ is read here only for 2023 and
+            // 2024.
             param = SVParameterProvider.Parameter(jahr);
             SVParameter = param;
             if (jahr == jahr2023 && bisJuli2023)
