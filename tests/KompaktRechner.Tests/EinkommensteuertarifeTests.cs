@@ -57,6 +57,17 @@ namespace KompaktRechner.Tests
         }
 
         [Fact]
+        public void JedesJahrVon1958Bis2025_HatParameterUndTarif()
+        {
+            for (int jahr = Einkommensteuertarife.MIN_JAHR; jahr <= Einkommensteuertarife.MAX_JAHR; jahr++)
+            {
+                var tarif = Tarif(jahr, 50000m);
+                Assert.Contains(jahr.ToString(), tarif.Tarifinfo);
+                Assert.True(tarif.Einkommensteuer > 0m);
+            }
+        }
+
+        [Fact]
         public void JahrAußerhalb1958Bis2025_WirdAbgelehnt()
         {
             Assert.Throws<ArgumentOutOfRangeException>(() => Tarif(1957, 30000m));
