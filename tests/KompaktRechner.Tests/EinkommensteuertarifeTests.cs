@@ -70,9 +70,12 @@ namespace KompaktRechner.Tests
         [Fact]
         public void JahrAußerhalb1958Bis2025_WirdAbgelehnt()
         {
-            Assert.Throws<ArgumentOutOfRangeException>(() => Tarif(1957, 30000m));
+            var fehler = Assert.Throws<ArgumentOutOfRangeException>(() => Tarif(1957, 30000m));
+            Assert.StartsWith("Fehler: Für das Jahr 1957 sind keine ESt-Parameter vorhanden.", fehler.Message);
+            Assert.Equal("jahr", fehler.ParamName);
             var tarif = Tarif(2025, 30000m);
-            Assert.Throws<ArgumentOutOfRangeException>(() => tarif.Jahr = 2026);
+            fehler = Assert.Throws<ArgumentOutOfRangeException>(() => tarif.Jahr = 2026);
+            Assert.StartsWith("Fehler: Für das Jahr 2026", fehler.Message);
         }
     }
 }

@@ -159,6 +159,13 @@ namespace KompaktRechner.Tests
         }
 
         [Fact]
+        public void JahrOhneSVParameter_WirdAbgelehnt()
+        {
+            var fehler = Assert.Throws<System.ArgumentOutOfRangeException>(() => new Nettolohnrechner(new NettolohnEingabe { Jahr = 2015, Arbeitslohn = 3000m }));
+            Assert.StartsWith("Fehler: Für das Jahr 2015 sind keine SV-Parameter vorhanden.", fehler.Message);
+        }
+
+        [Fact]
         public void Lohnzahlungszeitraum_WähltDenPlanNeu()
         {
             var rechner = new Nettolohnrechner(new NettolohnEingabe { Jahr = 2024, Arbeitslohn = 3500m, KVZ = 0.017m });

@@ -44,7 +44,7 @@ namespace KompaktRechner.Core.ESt
             // never returned.
             if (!estParameter.TryGetValue(jahr, out var parameter))
             {
-                throw new System.ArgumentOutOfRangeException("Fehler: Für das Jahr " + jahr + " sind keine ESt-Parameter vorhanden.");
+                throw new System.ArgumentOutOfRangeException(nameof(jahr), "Fehler: Für das Jahr " + jahr + " sind keine ESt-Parameter vorhanden.");
             }
 
             return parameter;

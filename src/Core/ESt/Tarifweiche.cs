@@ -206,7 +206,7 @@ namespace KompaktRechner.Core.ESt
                 // Only 1958 to 2025 are accepted. Any other year throws, and the message carries
                 // the year.
                 default:
-                    throw new ArgumentOutOfRangeException("Fehler: Ungültiges Jahr " + jahr.ToString());
+                    throw new ArgumentOutOfRangeException(nameof(jahr), "Fehler: Ungültiges Jahr " + jahr.ToString());
             }
         }
 

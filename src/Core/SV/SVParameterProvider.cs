@@ -33,7 +33,7 @@ namespace KompaktRechner.Core.SV
         {
             if (!svParameter.TryGetValue(jahr, out var parameter))
             {
-                throw new System.ArgumentOutOfRangeException("Fehler: Für das Jahr " + jahr + " sind keine SV-Parameter vorhanden.");
+                throw new System.ArgumentOutOfRangeException(nameof(jahr), "Fehler: Für das Jahr " + jahr + " sind keine SV-Parameter vorhanden.");
             }
 
             return parameter;
