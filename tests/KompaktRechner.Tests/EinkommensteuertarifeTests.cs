@@ -64,6 +64,10 @@ namespace KompaktRechner.Tests
                 var tarif = Tarif(jahr, 50000m);
                 Assert.Contains(jahr.ToString(), tarif.Tarifinfo);
                 Assert.True(tarif.Einkommensteuer > 0m);
+
+                // Der angezeigte Grundfreibetrag ist die Nullzone des Tarifs dieses Jahres.
+                Assert.Equal(0m, Tarif(jahr, tarif.Grundfreibetrag).Einkommensteuer);
+                Assert.True(Tarif(jahr, tarif.Grundfreibetrag + 60m).Einkommensteuer > 0m, jahr.ToString());
             }
         }
 
