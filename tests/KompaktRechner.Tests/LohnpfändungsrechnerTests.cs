@@ -33,6 +33,11 @@ namespace KompaktRechner.Tests
             Assert.Equal(2466.27m, rechner.Freibetrag1);
             Assert.Equal(13.49m, rechner.Pfändbar850ZPO);
 
+            // Höchstens fünf Personen zählen: 1555 + 585.23 + 4 × 326.04 = 3444.39, vom Rest 1/10.
+            rechner = Rechner(4700m, 7);
+            Assert.Equal(3444.39m, rechner.Freibetrag1);
+            Assert.Equal(125.56m, rechner.Pfändbar850ZPO);
+
             // Über 4766.99 voll pfändbar, darunter (4760 - 2140.23) × 5/10.
             rechner = Rechner(6000m, 1);
             Assert.Equal(1233.01m, rechner.ÜbersteigenderBetrag);

@@ -154,12 +154,12 @@ namespace KompaktRechner.Rechner.Lohnpfändung
             if (i > 0)
             {
                 i = 1;
-                a = AnzahlPersonen - 1;
+                a = Math.Min(AnzahlPersonen, 5) - 1;
             }
 
             // The protected base is the table base amount plus Erhöhungsbetrag1 for the first
-            // dependant plus Erhöhungsbetrag2 for each further one. Example: 3 persons gives i = 1
-            // and a = 2.
+            // dependant plus Erhöhungsbetrag2 for each further one up to the fifth. Example: 3
+            // persons gives i = 1 and a = 2.
             Freibetrag1 = Math.Round(tabelle.Sockelbetrag[lzz] + i * tabelle.Erhöhungsbetrag1[lzz] + a * tabelle.Erhöhungsbetrag2[lzz], 2, MidpointRounding.AwayFromZero);
 
             if (mitBerechnungArbeitseinkommen)
@@ -195,7 +195,8 @@ namespace KompaktRechner.Rechner.Lohnpfändung
             if (VerbleibenderBetrag < 0) VerbleibenderBetrag = 0;
 
             // Protected tenths of the remainder: 3, plus 2 for the first dependant, plus 1 for
-            // each further one. Example: 3 persons gives 3 + 2 + 2 = 7, so 3/10 is seizable.
+            // each further one up to the fifth. Example: 3 persons gives 3 + 2 + 2 = 7, so 3/10 is
+            // seizable.
             AnteilUnpfändbar = 3 + (i * 2) + a;
 
             AnteilPfändbarBetrag = Math.Round(VerbleibenderBetrag * (10 - AnteilUnpfändbar) / 10, 2, MidpointRounding.AwayFromZero);

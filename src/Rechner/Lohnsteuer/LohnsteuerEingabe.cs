@@ -62,7 +62,7 @@ namespace KompaktRechner.Rechner.Lohnsteuer
         /// <summary>
         /// Kirchensteuersatz.
         /// </summary>
-        /// <value>Der Steuersatz als Prozentzahl.</value>
+        /// <value>Der Steuersatz als Anteil, 0.08 für 8 %.</value>
         public decimal KiStSatz { get; set; } = Kirchensteuersatz.KiStSatz8.Prozentsatz;
 
         /// <summary>

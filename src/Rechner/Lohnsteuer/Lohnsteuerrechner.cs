@@ -120,8 +120,8 @@ namespace KompaktRechner.Rechner.Lohnsteuer
         private Bundesland bundesland;
 
         /// <summary>
-        /// Church tax rate as a percentage; it multiplies the assessment base BK, which is in
-        /// cents.
+        /// Church tax rate as a fraction, 0.08 for 8 %; it multiplies the assessment base BK,
+        /// which is in cents.
         /// </summary>
         public decimal KiStSatz
         {
@@ -484,7 +484,7 @@ namespace KompaktRechner.Rechner.Lohnsteuer
             pap.LST(eingabe);
 
             // Each row is rounded to cents half away from zero; church tax is first floored in
-            // cents, so with BK 10000 cents and a rate of 8 it gives 800 cents, or 8.00 euros.
+            // cents, so with BK 10000 cents and a rate of 0.08 it gives 800 cents, or 8.00 euros.
             Tabelle.Lohnsteuer[0] = Round(pap.LSTLZZ / 100, 2, MidpointRounding.AwayFromZero);
             Tabelle.Solidaritätszuschlag[0] = Round(pap.SOLZLZZ / 100, 2, MidpointRounding.AwayFromZero);
             Tabelle.Kirchensteuer[0] = Round(Floor(pap.BK * kistsatz) / 100, 2, MidpointRounding.AwayFromZero);
