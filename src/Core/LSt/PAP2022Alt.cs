@@ -88,32 +88,32 @@ namespace KompaktRechner.Core.LSt
             tab3 = new decimal[37];
             tab4 = new decimal[37];
             tab5 = new decimal[37];
-            tab1[1] = new decimal(4, 0, 0, false, 1);
-            tab2[1] = new decimal(3000);
-            tab3[1] = new decimal(900);
-            tab4[1] = new decimal(4, 0, 0, false, 1);
-            tab5[1] = new decimal(1900);
+            tab1[1] = 0.4m;
+            tab2[1] = 3000m;
+            tab3[1] = 900m;
+            tab4[1] = 0.4m;
+            tab5[1] = 1900m;
             for (int i = 2; i <= 16; i++)
             {
-                tab1[i] = tab1[i - 1] - new decimal(16, 0, 0, false, 3);
-                tab2[i] = tab2[i - 1] - new decimal(120);
-                tab3[i] = tab3[i - 1] - new decimal(36);
+                tab1[i] = tab1[i - 1] - 0.016m;
+                tab2[i] = tab2[i - 1] - 120m;
+                tab3[i] = tab3[i - 1] - 36m;
                 // tab4 is built from the previous tab1 entry, not the previous tab4 entry. Both
                 // tables follow the same rate steps, so they stay equal.
-                tab4[i] = tab1[i - 1] - new decimal(16, 0, 0, false, 3);
-                tab5[i] = tab5[i - 1] - new decimal(76);
+                tab4[i] = tab1[i - 1] - 0.016m;
+                tab5[i] = tab5[i - 1] - 76m;
             }
             for (int i = 17; i <= 36; i++)
             {
-                tab1[i] = tab1[i - 1] - new decimal(8, 0, 0, false, 3);
-                tab2[i] = tab2[i - 1] - new decimal(60);
-                tab3[i] = tab3[i - 1] - new decimal(18);
-                tab4[i] = tab1[i - 1] - new decimal(8, 0, 0, false, 3);
-                tab5[i] = tab5[i - 1] - new decimal(38);
+                tab1[i] = tab1[i - 1] - 0.008m;
+                tab2[i] = tab2[i - 1] - 60m;
+                tab3[i] = tab3[i - 1] - 18m;
+                tab4[i] = tab1[i - 1] - 0.008m;
+                tab5[i] = tab5[i - 1] - 38m;
                 // This overrides the computed value at index 24 on every pass of the loop. Later
                 // entries are still derived from this overridden value.
-                tab1[24] = new decimal(96, 0, 0, false, 3);
-                tab4[24] = new decimal(96, 0, 0, false, 3);
+                tab1[24] = 0.096m;
+                tab4[24] = 0.096m;
             }
         }
 
@@ -125,47 +125,47 @@ namespace KompaktRechner.Core.LSt
             {
                 if (this.KRV == 0)
                 {
-                    this.bbgrv = new decimal(84600);
+                    this.bbgrv = 84600m;
                 }
                 else
                 {
-                    this.bbgrv = new decimal(81000);
+                    this.bbgrv = 81000m;
                 }
-                this.rvsatzan = new decimal(93, 0, 0, false, (byte)3);
-                this.tbsvorv = new decimal(88, 0, 0, false, (byte)2);
+                this.rvsatzan = 0.093m;
+                this.tbsvorv = 0.88m;
             }
-            this.bbgkvpv = new decimal(58050);
+            this.bbgkvpv = 58050m;
             // kvz is the additional contribution rate in percent, and half of it is borne by the
             // employee. Example: kvz 1.3 gives 0.0065 + 0.07 = 0.0765.
-            this.kvsatzan = this.kvz / 2m / 100 + new decimal(7, 0, 0, false, 2);
-            this.kvsatzag = new decimal(765, 0, 0, false, 4);
+            this.kvsatzan = this.kvz / 2m / 100 + 0.07m;
+            this.kvsatzag = 0.0765m;
             // PVS 1 shifts care-insurance cost from the employer to the employee: 0.02025 against
             // 0.01025, instead of 0.01525 each.
             if (this.PVS == 1)
             {
-                this.pvsatzan = new decimal(2025, 0, 0, false, (byte)5);
-                this.pvsatzag = new decimal(1025, 0, 0, false, (byte)5);
+                this.pvsatzan = 0.02025m;
+                this.pvsatzag = 0.01025m;
             }
             else
             {
-                this.pvsatzan = new decimal(1525, 0, 0, false, (byte)5);
-                this.pvsatzag = new decimal(1525, 0, 0, false, (byte)5);
+                this.pvsatzan = 0.01525m;
+                this.pvsatzag = 0.01525m;
             }
 
             if (this.PVZ == 1)
             {
                 // PVZ adds the surcharge of 0.0035 on the employee share only.
-                this.pvsatzan = this.pvsatzan + new decimal(35, 0, 0, false, (byte)4);
+                this.pvsatzan = this.pvsatzan + 0.0035m;
             }
             // Band limits for tax classes V and VI, used by MST56.
-            this.w1stkl5 = new decimal(11480);
-            this.w2stkl5 = new decimal(29298);
-            this.w3stkl5 = new decimal(222260);
+            this.w1stkl5 = 11480m;
+            this.w2stkl5 = 29298m;
+            this.w3stkl5 = 222260m;
             // The basic allowance. It also forms the lower edge of the first band in UPTAB22.
-            this.gfb = new decimal(9984);
+            this.gfb = 9984m;
             // This is a yearly limit. MSOLZ multiplies it by kztab in place, which works only
             // because MPARA sets it again on every run.
-            this.solzfrei = new decimal(16956);
+            this.solzfrei = 16956m;
         }
 
         private void MRE4JL()
@@ -431,7 +431,7 @@ namespace KompaktRechner.Core.LSt
                     this.kfb = this.zkf * 8388;
                     break;
                 case 2:
-                    this.efa = new decimal(4008);
+                    this.efa = 4008m;
                     this.sap = 36;
                     this.kfb = this.zkf * 8388;
                     break;
@@ -579,11 +579,11 @@ namespace KompaktRechner.Core.LSt
             this.vsp2 = System.Math.Floor(0.12m * this.zre4vp * 100) / 100;
             if (this.STKL == 3)
             {
-                this.vhb = new decimal(3000);
+                this.vhb = 3000m;
             }
             else
             {
-                this.vhb = new decimal(1900);
+                this.vhb = 1900m;
             }
             if (this.vsp2 > this.vhb)
             {
@@ -678,10 +678,10 @@ namespace KompaktRechner.Core.LSt
         {
             // The tax is taken at 1.25 times and at 0.75 times the income. Twice the difference is
             // compared with a 14 percent minimum.
-            this.x = System.Math.Floor(this.zx * new decimal(125, 0, 0, false, (byte)2) * 100) / 100;
+            this.x = System.Math.Floor(this.zx * 1.25m * 100) / 100;
             this.UPTAB22();
             this.st1 = this.st;
-            this.x = System.Math.Floor(this.zx * new decimal(75, 0, 0, false, (byte)2) * 100) / 100;
+            this.x = System.Math.Floor(this.zx * 0.75m * 100) / 100;
             this.UPTAB22();
             this.st2 = this.st;
             this.diff = (this.st1 - this.st2) * 2;
@@ -1011,7 +1011,7 @@ namespace KompaktRechner.Core.LSt
             {
                 this.y = (this.x - this.gfb) / 10000;
                 this.y = System.Math.Floor(this.y * 1000000) / 1000000;
-                this.rw = this.y * new decimal(100870, 0, 0, false, (byte)2);
+                this.rw = this.y * 1008.70m;
                 this.rw = this.rw + 1400;
                 this.st = System.Math.Floor(this.rw * this.y);
             }
@@ -1019,18 +1019,18 @@ namespace KompaktRechner.Core.LSt
             {
                 this.y = (this.x - 14926) / 10000;
                 this.y = System.Math.Floor(this.y * 1000000) / 1000000;
-                this.rw = this.y * new decimal(20643, 0, 0, false, (byte)2);
+                this.rw = this.y * 206.43m;
                 this.rw = this.rw + 2397;
                 this.rw = this.rw * this.y;
-                this.st = System.Math.Floor(this.rw + new decimal(93824, 0, 0, false, (byte)2));
+                this.st = System.Math.Floor(this.rw + 938.24m);
             }
             else if (this.x < 277826)
             {
-                this.st = System.Math.Floor(this.x * 0.42m - new decimal(926753, 0, 0, false, (byte)2));
+                this.st = System.Math.Floor(this.x * 0.42m - 9267.53m);
             }
             else
             {
-                this.st = System.Math.Floor(this.x * 0.45m - new decimal(1760228, 0, 0, false, (byte)2));
+                this.st = System.Math.Floor(this.x * 0.45m - 17602.28m);
             }
             this.st = this.st * this.kztab;
         }

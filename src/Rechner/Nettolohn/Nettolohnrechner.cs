@@ -499,8 +499,8 @@ namespace KompaktRechner.Rechner.Nettolohn
         {
             // The value built here is 0.01, one cent. The search treats a result one cent above or
             // below the target as a near miss and then steps gross pay by one cent at a time.
-            decimal zielbetragOberGrenze = zielbetrag + new decimal(1, 0, 0, false, 2);
-            decimal zielbetragUnterGrenze = zielbetrag - new decimal(1, 0, 0, false, 2);
+            decimal zielbetragOberGrenze = zielbetrag + 0.01m;
+            decimal zielbetragUnterGrenze = zielbetrag - 0.01m;
             arbeitslohn = zielbetrag;
             Ausgabe();
             decimal differenz = decimal.Zero;
@@ -529,7 +529,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Nettobetrag < zielbetrag)
                     {
-                        arbeitslohn = Math.Round(arbeitslohn + new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        arbeitslohn = Math.Round(arbeitslohn + 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -546,7 +546,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Nettobetrag > zielbetrag)
                     {
-                        arbeitslohn = Math.Round(arbeitslohn - new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        arbeitslohn = Math.Round(arbeitslohn - 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -564,8 +564,8 @@ namespace KompaktRechner.Rechner.Nettolohn
         /// </summary>
         public void BruttolohnFürAuszahlungsbetrag(decimal zielbetrag)
         {
-            decimal zielbetragOberGrenze = zielbetrag + new decimal(1, 0, 0, false, 2);
-            decimal zielbetragUnterGrenze = zielbetrag - new decimal(1, 0, 0, false, 2);
+            decimal zielbetragOberGrenze = zielbetrag + 0.01m;
+            decimal zielbetragUnterGrenze = zielbetrag - 0.01m;
             arbeitslohn = zielbetrag;
             Ausgabe();
             decimal differenz = decimal.Zero;
@@ -590,7 +590,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Auszahlungsbetrag < zielbetrag)
                     {
-                        arbeitslohn = Math.Round(arbeitslohn + new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        arbeitslohn = Math.Round(arbeitslohn + 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -605,7 +605,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Auszahlungsbetrag > zielbetrag)
                     {
-                        arbeitslohn = Math.Round(arbeitslohn - new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        arbeitslohn = Math.Round(arbeitslohn - 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -623,8 +623,8 @@ namespace KompaktRechner.Rechner.Nettolohn
         /// </summary>
         public void BruttolohnFürLohnkosten(decimal zielbetrag)
         {
-            decimal zielbetragOberGrenze = zielbetrag + new decimal(1, 0, 0, false, 2);
-            decimal zielbetragUnterGrenze = zielbetrag - new decimal(1, 0, 0, false, 2);
+            decimal zielbetragOberGrenze = zielbetrag + 0.01m;
+            decimal zielbetragUnterGrenze = zielbetrag - 0.01m;
             arbeitslohn = zielbetrag;
             Ausgabe();
             decimal differenz = decimal.Zero;
@@ -649,7 +649,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Lohnkosten < zielbetrag)
                     {
-                        arbeitslohn = Math.Round(arbeitslohn + new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        arbeitslohn = Math.Round(arbeitslohn + 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -664,7 +664,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Lohnkosten > zielbetrag)
                     {
-                        arbeitslohn = Math.Round(arbeitslohn - new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        arbeitslohn = Math.Round(arbeitslohn - 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -682,8 +682,8 @@ namespace KompaktRechner.Rechner.Nettolohn
         /// </summary>
         public void BruttoversorgungsbezugFürNetto(decimal zielbetrag)
         {
-            decimal zielbetragOberGrenze = zielbetrag + new decimal(1, 0, 0, false, 2);
-            decimal zielbetragUnterGrenze = zielbetrag - new decimal(1, 0, 0, false, 2);
+            decimal zielbetragOberGrenze = zielbetrag + 0.01m;
+            decimal zielbetragUnterGrenze = zielbetrag - 0.01m;
             versorgungsbezug = zielbetrag;
             Ausgabe();
             decimal differenz = decimal.Zero;
@@ -708,7 +708,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Nettobetrag < zielbetrag)
                     {
-                        versorgungsbezug = Math.Round(versorgungsbezug + new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        versorgungsbezug = Math.Round(versorgungsbezug + 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -723,7 +723,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Nettobetrag > zielbetrag)
                     {
-                        versorgungsbezug = Math.Round(versorgungsbezug - new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        versorgungsbezug = Math.Round(versorgungsbezug - 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -740,8 +740,8 @@ namespace KompaktRechner.Rechner.Nettolohn
         /// </summary>
         public void BruttoversorgungsbezugFürAuszahlungsbetrag(decimal zielbetrag)
         {
-            decimal zielbetragOberGrenze = zielbetrag + new decimal(1, 0, 0, false, 2);
-            decimal zielbetragUnterGrenze = zielbetrag - new decimal(1, 0, 0, false, 2);
+            decimal zielbetragOberGrenze = zielbetrag + 0.01m;
+            decimal zielbetragUnterGrenze = zielbetrag - 0.01m;
             versorgungsbezug = zielbetrag;
             Ausgabe();
             decimal differenz = decimal.Zero;
@@ -766,7 +766,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Auszahlungsbetrag < zielbetrag)
                     {
-                        versorgungsbezug = Math.Round(versorgungsbezug + new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        versorgungsbezug = Math.Round(versorgungsbezug + 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -781,7 +781,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Auszahlungsbetrag > zielbetrag)
                     {
-                        versorgungsbezug = Math.Round(versorgungsbezug - new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        versorgungsbezug = Math.Round(versorgungsbezug - 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -798,8 +798,8 @@ namespace KompaktRechner.Rechner.Nettolohn
         /// </summary>
         public void BruttoversorgungsbezugFürLohnkosten(decimal zielbetrag)
         {
-            decimal zielbetragOberGrenze = zielbetrag + new decimal(1, 0, 0, false, 2);
-            decimal zielbetragUnterGrenze = zielbetrag - new decimal(1, 0, 0, false, 2);
+            decimal zielbetragOberGrenze = zielbetrag + 0.01m;
+            decimal zielbetragUnterGrenze = zielbetrag - 0.01m;
             versorgungsbezug = zielbetrag;
             Ausgabe();
             decimal differenz = decimal.Zero;
@@ -824,7 +824,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Lohnkosten < zielbetrag)
                     {
-                        versorgungsbezug = Math.Round(versorgungsbezug + new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        versorgungsbezug = Math.Round(versorgungsbezug + 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -839,7 +839,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 {
                     if (Lohnkosten > zielbetrag)
                     {
-                        versorgungsbezug = Math.Round(versorgungsbezug - new decimal(1, 0, 0, false, 2), 2, MidpointRounding.AwayFromZero);
+                        versorgungsbezug = Math.Round(versorgungsbezug - 0.01m, 2, MidpointRounding.AwayFromZero);
                         Ausgabe();
                     }
                     else
@@ -1456,7 +1456,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                 return param.BeitragssatzPV1 / _2;
             }
             // For PVS = 1, 0.01 is taken off the base rate before it is halved.
-            return (param.BeitragssatzPV1 - new decimal(1, 0, 0, false, 2)) / _2;
+            return (param.BeitragssatzPV1 - 0.01m) / _2;
         }
 
         private decimal GetBeitragssatzPVArbeitgeberAbJuli2023()
