@@ -317,7 +317,7 @@ namespace KompaktRechner.Core.LSt
         private void MRE4ABZ()
         {
             // FVB and ALTE are already in euros, like zre4j; a negative result is clamped to 0.
-            this.zre4 = decimal.Subtract(decimal.Add(this.zre4j - this.FVB - this.ALTE, this.jlhinzu), this.jlfreib);
+            this.zre4 = this.zre4j - this.FVB - this.ALTE + this.jlhinzu - this.jlfreib;
             if (this.zre4 < 0m)
             {
                 this.zre4 = 0m;
@@ -327,7 +327,7 @@ namespace KompaktRechner.Core.LSt
             this.zre4vp = this.zre4j;
                 if (this.kennvmt == 2)
                 {
-                    this.zre4vp = decimal.Subtract(this.zre4vp, this.ENTSCH / 100m);
+                    this.zre4vp = this.zre4vp - this.ENTSCH / 100m;
                 }
                 this.zvbez = this.zvbezj - this.FVB;
                 if (this.zvbez < 0m)
@@ -359,7 +359,7 @@ namespace KompaktRechner.Core.LSt
             {
                 // The child allowance is added after the tax itself is settled, and zre4 and zve
                 // are then recomputed with it.
-                this.ztabfb = decimal.Add(this.ztabfb, this.kfb);
+                this.ztabfb = this.ztabfb + this.kfb;
                 this.MRE4ABZ();
                 this.MLSTJAHR();
                 this.jbmg = Math.Floor(this.st * this.f);
@@ -478,7 +478,7 @@ namespace KompaktRechner.Core.LSt
                     this.UPMLST();
                     this.stovmt = this.st;
                     // VMT and VKAPA are in cents, so /500 is one fifth in euros.
-                    this.zve = decimal.Add(this.zve, (decimal.Add(this.VMT, this.VKAPA) / 500m));
+                    this.zve = this.zve + (this.VMT + this.VKAPA) / 500m;
                     this.zve = Math.Floor(this.zve * 100m) / 100m;
                     this.UPMLST();
                     this.st = (this.st - this.stovmt) * 5m + this.stovmt;
@@ -517,7 +517,7 @@ namespace KompaktRechner.Core.LSt
 
         private void UPLSTLZZ()
         {
-            this.jw = decimal.Multiply(this.LSTJAHR, 100m);
+            this.jw = this.LSTJAHR * 100m;
             this.UPANTEIL();
             this.lstlzz = this.anteil1;
         }
@@ -626,8 +626,8 @@ namespace KompaktRechner.Core.LSt
                 this.UP56();
                 if (this.zzx > this.w3stkl5)
                 {
-                    this.st = Math.Floor(decimal.Add(this.st, (w3stkl5 - w2stkl5) * 0.42m));
-                    this.st = Math.Floor(decimal.Add(this.st, (zzx - w3stkl5) * 0.45m));
+                    this.st = Math.Floor(this.st + (w3stkl5 - w2stkl5) * 0.42m);
+                    this.st = Math.Floor(this.st + (zzx - w3stkl5) * 0.45m);
                 }
                 else
                 {
@@ -646,7 +646,7 @@ namespace KompaktRechner.Core.LSt
                     this.vergl = this.st;
                     this.zx = this.w1stkl5;
                     this.UP56();
-                    this.hoch = Math.Floor(decimal.Add(this.st, ((this.zzx - this.w1stkl5) * 0.42m)));
+                    this.hoch = Math.Floor(this.st + (this.zzx - this.w1stkl5) * 0.42m);
                     if (this.hoch < this.vergl)
                     {
                         this.st = this.hoch;
@@ -664,12 +664,12 @@ namespace KompaktRechner.Core.LSt
             this.x = Math.Floor(this.zx * 1.25m * 100m) / 100m;
             this.UPTAB18();
             this.st1 = this.st;
-            this.x = decimal.Divide(Math.Floor(decimal.Multiply(this.zx, 0.75m) * 100m), 100m);
+            this.x = Math.Floor(this.zx * 0.75m * 100m) / 100m;
             this.UPTAB18();
             this.st2 = this.st;
             // The tax is twice the difference between 125% and 75% of zx, but never less than 14%
             // of zx.
-            this.diff = decimal.Subtract(this.st1, this.st2) * 2m;
+            this.diff = (this.st1 - this.st2) * 2m;
             this.mist = Math.Floor(this.zx * 0.14m);
             if (this.mist > this.diff)
             {
@@ -770,8 +770,8 @@ namespace KompaktRechner.Core.LSt
                 this.vkvsonst = this.vkv;
                 // JRE4 and SONSTB are in cents; the sum is floored before being converted to
                 // euros.
-                this.zre4j = decimal.Divide(Math.Floor(this.JRE4 + this.SONSTB), 100m);
-                this.zvbezj = decimal.Divide(Math.Floor(this.JVBEZ + this.VBS), 100m);
+                this.zre4j = Math.Floor(this.JRE4 + this.SONSTB) / 100m;
+                this.zvbezj = Math.Floor(this.JVBEZ + this.VBS) / 100m;
                 this.vbezbso = this.STERBE;
                 this.MRE4SONST();
                 this.MLSTJAHR();
@@ -787,7 +787,7 @@ namespace KompaktRechner.Core.LSt
                 this.lstso = this.st * 100m;
                 // The difference is multiplied by the factor F and rounded down to whole euros,
                 // while the value stays in cents.
-                this.sts = Math.Floor(decimal.Divide(decimal.Multiply(decimal.Subtract(this.lstso, this.lstoso), this.F), 100m)) * 100m;
+                this.sts = Math.Floor((this.lstso - this.lstoso) * this.F / 100m) * 100m;
                 if (this.STS < 0m)
                 {
                     this.sts = 0m;
@@ -811,7 +811,7 @@ namespace KompaktRechner.Core.LSt
             {
                 this.vkapa = 0m;
             }
-            if (decimal.Add(this.VMT, this.VKAPA) > 0m)
+            if (this.VMT + this.VKAPA > 0m)
             {
                 // Without a one-off payment, the tax without VMT needs its own base run; otherwise
                 // lstso from MSONST is reused.
@@ -824,7 +824,7 @@ namespace KompaktRechner.Core.LSt
                 {
                     this.lst1 = this.lstso;
                 }
-                this.vbezbso = decimal.Add(this.STERBE, this.VKAPA);
+                this.vbezbso = this.STERBE + this.VKAPA;
                 this.zre4j = Math.Floor(this.JRE4 + this.SONSTB + this.VMT + this.VKAPA) / 100m;
                 this.zvbezj = Math.Floor(this.JVBEZ + this.VBS + this.VKAPA) / 100m;
                 // kennvmt 2 first takes ENTSCH out of the provision base without the fifth rule;
@@ -834,7 +834,7 @@ namespace KompaktRechner.Core.LSt
                 this.MLSTJAHR();
                 this.lst3 = this.st * 100m;
                 this.MRE4ABZ();
-                this.zre4vp = decimal.Subtract(this.zre4vp, decimal.Add(this.JRE4ENT / 100m, this.SONSTENT / 100m));
+                this.zre4vp = this.zre4vp - (this.JRE4ENT / 100m + this.SONSTENT / 100m);
                 this.kennvmt = 1;
                 this.MLSTJAHR();
                 this.lst2 = this.st * 100m;
