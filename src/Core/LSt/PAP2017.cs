@@ -223,9 +223,9 @@ namespace KompaktRechner.Core.LSt
                     // For an annual pay period, only the ZMVB months receive the pension, so the
                     // cap and the supplement are prorated by ZMVB/12, and the supplement is
                     // rounded up.
-                    vbezb = VBEZM * ((decimal)ZMVB) + VBEZS;
-                    hfvb = tab2[j] / 12 * ((decimal)ZMVB);
-                    fvbz = Math.Ceiling(tab3[j] / 12 * ((decimal)ZMVB));
+                    vbezb = VBEZM * ZMVB + VBEZS;
+                    hfvb = tab2[j] / 12 * ZMVB;
+                    fvbz = Math.Ceiling(tab3[j] / 12 * ZMVB);
                 }
                 else
                 {
@@ -523,7 +523,7 @@ namespace KompaktRechner.Core.LSt
             {
                 // Under splitting, the tariff is applied to half the income. UPTAB17 then
                 // multiplies the tax by kztab again.
-                x = Math.Floor(zve / (decimal)kztab);
+                x = Math.Floor(zve / kztab);
             }
 
             if (STKL < 5)

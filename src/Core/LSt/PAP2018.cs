@@ -73,45 +73,41 @@ namespace KompaktRechner.Core.LSt
             this.tab4 = new decimal[37];
             this.tab5 = new decimal[37];
 
-            this.tab1[(int)1] = 0.4m;
+            this.tab1[1] = 0.4m;
             //Tabelle 1
-            this.tab2[(int)1] = 3000m;
+            this.tab2[1] = 3000m;
             //Tabelle 2
-            this.tab3[(int)1] = 900m;
+            this.tab3[1] = 900m;
             //Tabelle 3
-            this.tab4[(int)1] = 0.4m;
+            this.tab4[1] = 0.4m;
             //Tabelle 4
-            this.tab5[(int)1] = 1900m;
+            this.tab5[1] = 1900m;
             // Tables are indexed by j or k from 1 to 36, index 0 stays zero. Rows 2..16 step down
             // per year (tab1 by 0.016, tab2 by 120, tab3 by 36, tab5 by 76), so row 16 of tab2 is
             // 3000 - 15*120 = 1200.
-            for (int _j = 2; _j <= 16; _j++) 
-            //Tabelle 5
+            for (int _j = 2; _j <= 16; _j++)
             {
-                this.tab1[(int)_j] = this.tab1[(int)(_j - 1)] - 0.016m;//Tabelle 1
-                this.tab2[(int)_j] = this.tab2[(int)(_j - 1)] - 120m;//Tabelle 2
-                this.tab3[(int)_j] = this.tab3[(int)(_j - 1)] - 36m;//Tabelle 3
+                this.tab1[_j] = this.tab1[_j - 1] - 0.016m;//Tabelle 1
+                this.tab2[_j] = this.tab2[_j - 1] - 120m;//Tabelle 2
+                this.tab3[_j] = this.tab3[_j - 1] - 36m;//Tabelle 3
                 // tab4 is derived from the previous tab1 entry, not from tab4 itself, so tab4
                 // always equals tab1 at the same index.
-                this.tab4[(int)_j] = this.tab1[(int)(_j - 1)] - 0.016m;//Tabelle 4
-                this.tab5[(int)_j] = this.tab5[(int)(_j - 1)] - 76m;//Tabelle 5
+                this.tab4[_j] = this.tab1[_j - 1] - 0.016m;//Tabelle 4
+                this.tab5[_j] = this.tab5[_j - 1] - 76m;//Tabelle 5
             }
-            checked
+            // Rows 17..36 use half the earlier step; for example tab2[17] = 1200 - 60 = 1140
+            // and tab2[36] = 1200 - 20*60 = 0.
+            for (int _j = 17; _j <= 36; _j++)
             {
-                // Rows 17..36 use half the earlier step; for example tab2[17] = 1200 - 60 = 1140
-                // and tab2[36] = 1200 - 20*60 = 0.
-                for (int _j = 17; _j <= 36; _j++)
-                {
-                    this.tab1[(_j)] = this.tab1[_j - 1] - 0.008m;//Tabelle 1
-                    this.tab2[(_j)] = this.tab2[_j - 1] - 60m;//Tabelle 2
-                    this.tab3[(_j)] = this.tab3[_j - 1] - 18m;//Tabelle 3
-                    this.tab4[(_j)] = this.tab1[_j - 1] - 0.008m;//Tabelle 4
-                    this.tab5[(_j)] = this.tab5[_j - 1] - 38m;//Tabelle 5
-                    // Index 24 is overwritten with a fixed rate on every pass, after the loop has
-                    // already used the stepped value at 24 to build entry 25.
-                    this.tab1[(24)] = 0.096m;//Tabelle 1
-                    this.tab4[(24)] = 0.096m;//Tabelle 4
-                }
+                this.tab1[_j] = this.tab1[_j - 1] - 0.008m;//Tabelle 1
+                this.tab2[_j] = this.tab2[_j - 1] - 60m;//Tabelle 2
+                this.tab3[_j] = this.tab3[_j - 1] - 18m;//Tabelle 3
+                this.tab4[_j] = this.tab1[_j - 1] - 0.008m;//Tabelle 4
+                this.tab5[_j] = this.tab5[_j - 1] - 38m;//Tabelle 5
+                // Index 24 is overwritten with a fixed rate on every pass, after the loop has
+                // already used the stepped value at 24 to build entry 25.
+                this.tab1[24] = 0.096m;//Tabelle 1
+                this.tab4[24] = 0.096m;//Tabelle 4
             }
         }
 
@@ -687,13 +683,13 @@ namespace KompaktRechner.Core.LSt
         {
             // solzfrei is multiplied in place, so a second call would double it again. It is reset
             // only when MPARA runs again in LST.
-            this.solzfrei *= (decimal)this.kztab;
+            this.solzfrei *= this.kztab;
             if (this.jbmg > this.solzfrei)
             {
                 // The surcharge is 5.5% but rises gradually: it is capped at 20% of the excess
                 // over the exempt limit. For jbmg 1000 and solzfrei 972, 55 is capped at 5.6.
                 this.solzj = this.jbmg * 5.5m / 100m;
-                this.solzj = (decimal)Math.Floor(this.solzj * 100m) / 100m;
+                this.solzj = Math.Floor(this.solzj * 100m) / 100m;
                 this.solzmin = (this.jbmg - this.solzfrei) * 20m / 100m;
                 if (this.solzmin < this.solzj)
                 {
@@ -919,7 +915,7 @@ namespace KompaktRechner.Core.LSt
             else if (this.x < 13997m)
             {
                 this.y = (this.x - this.gfb) / 10000m;
-                this.y = (decimal)Math.Floor(this.y * 1000000m) / 1000000m;
+                this.y = Math.Floor(this.y * 1000000m) / 1000000m;
                 this.rw = this.y * 997.8m;
                 this.rw += 1400m;
                 this.st = Math.Floor(this.rw * this.y);
@@ -927,11 +923,11 @@ namespace KompaktRechner.Core.LSt
             else if (this.x < 54950m)
             {
                 this.y = (this.x - 13996m) / 10000m;
-                this.y = (decimal)Math.Floor(this.y * 1000000m) / 1000000m;
+                this.y = Math.Floor(this.y * 1000000m) / 1000000m;
                 this.rw = this.y * 220.13m;
                 this.rw += 2397m;
                 this.rw *= this.y;
-                this.st = (decimal)Math.Floor(this.rw + 948.49m);
+                this.st = Math.Floor(this.rw + 948.49m);
             }
             else if (this.x < 260533m)
             {
@@ -942,7 +938,7 @@ namespace KompaktRechner.Core.LSt
                 this.st = Math.Floor(this.x * 0.45m - 16437.7m);
             }
             // With kztab 2, this doubles the tax taken on half the income.
-            this.st *= (decimal)this.kztab;
+            this.st *= this.kztab;
         }
 
         public PAP2018()

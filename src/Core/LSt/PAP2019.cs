@@ -240,9 +240,9 @@ namespace KompaktRechner.Core.LSt
                 { /*        Jahresberechnung                     */
                     // For the annual period the monthly pension is counted only for ZMVB months,
                     // and cap and surcharge shrink in the same ratio, e.g. 6 months gives half.
-                    vbezb = (VBEZM) * (decimal)ZMVB + VBEZS;
-                    hfvb = tab2[j] / 12 * (decimal)ZMVB;
-                    fvbz = System.Math.Ceiling(tab3[j] / 12 * (decimal)ZMVB);
+                    vbezb = VBEZM * ZMVB + VBEZS;
+                    hfvb = tab2[j] / 12 * ZMVB;
+                    fvbz = System.Math.Ceiling(tab3[j] / 12 * ZMVB);
                 }
                 else
                 {
@@ -849,7 +849,7 @@ namespace KompaktRechner.Core.LSt
                 lstso = st * 100;
                 // The tax on the one-off payment is the extra tax over the baseline scaled by F,
                 // floored to whole euros, then back to cents.
-                sts = System.Math.Floor((lstso - lstoso) * (decimal)F / 100);
+                sts = System.Math.Floor((lstso - lstoso) * F / 100);
                 sts = STS * 100;
                 if (STS < 0)
                 {
@@ -914,7 +914,7 @@ namespace KompaktRechner.Core.LSt
                 else
                 {
                     // Applies factor F, flooring to whole euros while in cents.
-                    stv = STV * (decimal)F;
+                    stv = STV * F;
                     stv = System.Math.Floor(STV / 100);
                     stv = STV * 100;
                 }

@@ -244,11 +244,11 @@ namespace KompaktRechner.Core.LSt
 
 				if (this.LZZ == 1)
 				{
-					this.vbezb = (this.VBEZM * (decimal)this.ZMVB) + this.VBEZS;
+					this.vbezb = (this.VBEZM * this.ZMVB) + this.VBEZS;
 					// For annual input, the maximum allowance and the supplement are prorated over
 					// the ZMVB months of pension; for example, ZMVB 6 gives half of each.
-					this.hfvb = (this.tab2[this.j] / 12) * (decimal)this.ZMVB;
-					this.fvbz = Math.Ceiling((this.tab3[this.j] / 12) * (decimal)this.ZMVB);
+					this.hfvb = (this.tab2[this.j] / 12) * this.ZMVB;
+					this.fvbz = Math.Ceiling((this.tab3[this.j] / 12) * this.ZMVB);
 				}
 				else
 				{

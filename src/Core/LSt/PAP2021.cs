@@ -86,24 +86,24 @@ namespace KompaktRechner.Core.LSt
 			this.tab5[1] = 1900m;
 			// Indices 1 to 16 fall by a fixed step per year: tab1 by 0.016, tab2 by 120 and tab3
 			// by 36. For example, tab1[2] = 0.384 and tab2[2] = 2880.
-			for (int num = 2; num < 17; num++)
+			for (int i = 2; i < 17; i++)
 			{
-				this.tab1[num] = this.tab1[num - 1] - 0.016m;
-				this.tab2[num] = this.tab2[num - 1] - 120m;
-				this.tab3[num] = this.tab3[num - 1] - 36m;
+				this.tab1[i] = this.tab1[i - 1] - 0.016m;
+				this.tab2[i] = this.tab2[i - 1] - 120m;
+				this.tab3[i] = this.tab3[i - 1] - 36m;
 				// tab4 is built from tab1 of the previous index, not from tab4 itself, so the two
 				// rate tables stay in step.
-				this.tab4[num] = this.tab1[num - 1] - 0.016m;
-				this.tab5[num] = this.tab5[num - 1] - 76m;
+				this.tab4[i] = this.tab1[i - 1] - 0.016m;
+				this.tab5[i] = this.tab5[i - 1] - 76m;
 			}
 			// From index 17 the yearly steps halve, reaching zero at index 36.
-			for (int num = 17; num < 37; num++)
+			for (int i = 17; i < 37; i++)
 			{
-				this.tab1[num] = this.tab1[num - 1] - 0.008m;
-				this.tab2[num] = this.tab2[num - 1] - 60m;
-				this.tab3[num] = this.tab3[num - 1] - 18m;
-				this.tab4[num] = this.tab1[num - 1] - 0.008m;
-				this.tab5[num] = this.tab5[num - 1] - 38m;
+				this.tab1[i] = this.tab1[i - 1] - 0.008m;
+				this.tab2[i] = this.tab2[i - 1] - 60m;
+				this.tab3[i] = this.tab3[i - 1] - 18m;
+				this.tab4[i] = this.tab1[i - 1] - 0.008m;
+				this.tab5[i] = this.tab5[i - 1] - 38m;
 				// Index 24 is pinned on every pass so that accumulated decimal steps do not drift
 				// from 0.096. Later indices then build on this pinned value.
 				this.tab1[24] = 0.096m;
@@ -221,9 +221,9 @@ namespace KompaktRechner.Core.LSt
 				// months paid. For example, 6 months at index 1 caps hfvb at 1500.
 				if (this.LZZ == 1)
 				{
-					this.vbezb = (decimal)this.ZMVB * this.VBEZM + this.VBEZS;
-					this.hfvb = this.tab2[this.j] / 12m * (decimal)this.ZMVB;
-					this.fvbz = Math.Ceiling(this.tab3[this.j] / 12m * (decimal)this.ZMVB);
+					this.vbezb = this.ZMVB * this.VBEZM + this.VBEZS;
+					this.hfvb = this.tab2[this.j] / 12m * this.ZMVB;
+					this.fvbz = Math.Ceiling(this.tab3[this.j] / 12m * this.ZMVB);
 				}
 				else
 				{
@@ -495,7 +495,7 @@ namespace KompaktRechner.Core.LSt
 			}
 			else
 			{
-				this.x = Math.Floor(this.zve / (decimal)this.kztab);
+				this.x = Math.Floor(this.zve / this.kztab);
 			}
 			if (this.STKL < 5)
 			{
@@ -641,7 +641,7 @@ namespace KompaktRechner.Core.LSt
 		{
 			// The threshold is doubled for splitting. MSOLZSTS and MVMT compare against this
 			// doubled value later.
-			this.solzfrei *= (decimal)this.kztab;
+			this.solzfrei *= this.kztab;
 			if (this.jbmg > this.solzfrei)
 			{
 				this.solzj = this.jbmg * 5.5m / 100m;
@@ -768,7 +768,7 @@ namespace KompaktRechner.Core.LSt
 			}
 			else
 			{
-				this.x = this.solzszve / (decimal)this.kztab;
+				this.x = this.solzszve / this.kztab;
 				this.x = Math.Floor(this.x);
 			}
 			if (this.stkl < 5)
@@ -923,7 +923,7 @@ namespace KompaktRechner.Core.LSt
 			{
 				this.st = Math.Floor(this.x * 0.45m - 17374.99m);
 			}
-			this.st *= (decimal)this.kztab;
+			this.st *= this.kztab;
 		}
 	}
 }

@@ -544,7 +544,7 @@ namespace KompaktRechner.Core.LSt
             }
             else
             {
-                this.x = System.Math.Floor(this.zve / (decimal)this.kztab);
+                this.x = System.Math.Floor(this.zve / this.kztab);
             }
             if (this.STKL < 5)
             {
@@ -863,7 +863,7 @@ namespace KompaktRechner.Core.LSt
             }
             else
             {
-                this.x = this.solzszve / (decimal)this.kztab;
+                this.x = this.solzszve / this.kztab;
                 this.x = System.Math.Floor(this.x);
             }
             if (this.stkl < 5)

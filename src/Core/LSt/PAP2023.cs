@@ -237,7 +237,7 @@ namespace KompaktRechner.Core.LSt
                     // For an annual period only the months paid (ZMVB) count, so the cap and the
                     // surcharge are scaled by ZMVB/12.
                     vbezb = VBEZM * ZMVB + VBEZS;
-                    hfvb = tab2[j] / (decimal)12 * ZMVB;
+                    hfvb = tab2[j] / 12m * ZMVB;
 
                     // Zuschlag zum Versorgungsfreibetrag anteilig für Kalendermonate
                     fvbz = Math.Ceiling(tab3[j] / 12 * ZMVB);
@@ -539,7 +539,7 @@ namespace KompaktRechner.Core.LSt
                 {
                     // PKPV is a monthly amount in cents; x12/100 gives annual euros. For PKV 2 the
                     // employer subsidy is taken off.
-                    vsp3 = Math.Floor(PKPV * (decimal)12) / 100;
+                    vsp3 = Math.Floor(PKPV * 12m) / 100;
                     if (PKV == 2)
                     {
                         vsp3 = Math.Floor((vsp3 - (zre4vp * (kvsatzag + pvsatzag))) * 100) / 100;

@@ -792,7 +792,6 @@ namespace KompaktRechner.Core.LSt
 		private void UPTAB23() 
 		{
 			// gfb = 10,908 "Grenzwert 1"
-			decimal _x;
 			if (x < gfb + 1)
 			{
 				st = 0;
@@ -814,8 +813,7 @@ namespace KompaktRechner.Core.LSt
 				rw = y * 192.59M;
 				rw = rw + 2397;
 				rw = rw * y;
-				_x = rw + 966.53M;
-				st = Math.Floor(_x);
+				st = Math.Floor(rw + 966.53M);
 			}
 			else if (x < 277826) // 3rd Paragraph
 			{

@@ -153,7 +153,7 @@ namespace KompaktRechner.Core.LSt
             if (PVZ == 1)
                 pvsatzan += 0.006m;
             else
-                pvsatzan -= (decimal)PVA * 0.0025m;
+                pvsatzan -= PVA * 0.0025m;
 
             w1stkl5 = 13279m;
             w2stkl5 = 33380m;
@@ -227,7 +227,7 @@ namespace KompaktRechner.Core.LSt
                     // prorated by twelfths. For example tab3 900 with 7 months gives ceil(525) =
                     // 525.
                     vbezb = VBEZM * ZMVB + VBEZS;
-                    hfvb = tab2[j] / 12 * (decimal)ZMVB;
+                    hfvb = tab2[j] / 12 * ZMVB;
                     fvbz = System.Math.Ceiling(tab3[j] / 12 * ZMVB);
                 }
                 else
@@ -307,7 +307,7 @@ namespace KompaktRechner.Core.LSt
             // Only in the VMT pass (kennvmt 2) is the compensation part removed from the
             // pension-provision base.
             if (kennvmt == 2)
-                zre4vp -= ENTSCH / (decimal)100;
+                zre4vp -= ENTSCH / 100m;
 
             zvbez = zvbezj - FVB;
 
@@ -447,7 +447,7 @@ namespace KompaktRechner.Core.LSt
 
                 // If zve would be negative, the whole remaining base is divided by five and the
                 // tax on it is multiplied by five.
-                zve = (zve + vmt / 100 + VKAPA / (decimal)100) / (decimal)5;
+                zve = (zve + vmt / 100 + VKAPA / 100m) / 5m;
                 zve = System.Math.Floor(zve * 100) / 100;
                 UPMLST();
                 st = st * 5;
@@ -456,12 +456,12 @@ namespace KompaktRechner.Core.LSt
 
             UPMLST();
             stovmt = st;
-            zve = zve + (VMT + VKAPA) / (decimal)500;
+            zve = zve + (VMT + VKAPA) / 500m;
             zve = System.Math.Floor(zve * 100) / 100;
             UPMLST();
             // For example, if the tax without VMT is 1000, with one fifth added it is 1200, and
             // the result is 1000 + 200 × 5 = 2000.
-            st = (st - stovmt) * (decimal)5 + stovmt;
+            st = (st - stovmt) * 5m + stovmt;
         }
 
 
@@ -530,7 +530,7 @@ namespace KompaktRechner.Core.LSt
                     zre4vp = bbgrv;
                 vsp1 = System.Math.Floor(zre4vp * rvsatzan * 100) / 100;
             }
-            vsp2 = System.Math.Floor((decimal)0.12 * zre4vp * 100) / 100;
+            vsp2 = System.Math.Floor(0.12m * zre4vp * 100) / 100;
             if (STKL == 3)
                 vhb = 3000;
             else
@@ -562,7 +562,7 @@ namespace KompaktRechner.Core.LSt
                 {
                     // PKPV is a monthly premium in cents: ×12 /100 gives euros per year. For PKV 2
                     // the employer subsidy is then subtracted.
-                    vsp3 = System.Math.Floor(PKPV * (decimal)12) / 100;
+                    vsp3 = System.Math.Floor(PKPV * 12m) / 100;
                     if (PKV == 2)
                         vsp3 = System.Math.Floor((vsp3 - zre4vp * (kvsatzag + pvsatzag)) * 100) / 100;
                 }
@@ -620,10 +620,10 @@ namespace KompaktRechner.Core.LSt
         {
             // The tax is twice the difference between the tariff at 125 % and at 75 % of zx, but
             // never less than 14 % of zx.
-            x = System.Math.Floor((zx * (decimal)1.25) * 100) / 100;
+            x = System.Math.Floor(zx * 1.25m * 100) / 100;
             UPTAB24();
             st1 = st;
-            x = System.Math.Floor((zx * (decimal)0.75) * 100) / 100;
+            x = System.Math.Floor(zx * 0.75m * 100) / 100;
             UPTAB24();
             st2 = st;
             diff = (st1 - st2) * 2;
@@ -776,7 +776,7 @@ namespace KompaktRechner.Core.LSt
             }
             else
             {
-                x = solzszve / (decimal)kztab;
+                x = solzszve / kztab;
                 x = System.Math.Floor(x);
             }
 
@@ -905,35 +905,35 @@ namespace KompaktRechner.Core.LSt
             }
             else if (x < 17006)
             {
-                y = (x - gfb) / (decimal)10000;
+                y = (x - gfb) / 10000m;
                 // y is cut to six decimal places before the polynomial is applied. For example x
                 // 12604 gives y 0.1 and st floor((0.1 × 922.98 + 1400) × 0.1) = 149.
-                y = System.Math.Floor(y * (decimal)1000000) / (decimal)1000000;
-                rw = y * (decimal)922.98;
+                y = System.Math.Floor(y * 1000000m) / 1000000m;
+                rw = y * 922.98m;
                 rw = rw + 1400m;
                 st = System.Math.Floor(rw * y);
                 st = st * kztab;
             }
             else if (x < 66761)
             {
-                y = (x - 17005) / (decimal)10000;
-                y = System.Math.Floor(y * (decimal)1000000) / (decimal)1000000;
-                rw = y * (decimal)181.19;
+                y = (x - 17005) / 10000m;
+                y = System.Math.Floor(y * 1000000m) / 1000000m;
+                rw = y * 181.19m;
                 rw = rw + 2397;
                 rw = rw * y;
-                st = System.Math.Floor(rw + (decimal)1025.38);
+                st = System.Math.Floor(rw + 1025.38m);
                 st = st * kztab;
             }
 
             else if (x < 277826)
             {
-                st = System.Math.Floor(x * (decimal)0.42 - (decimal)10602.13);
+                st = System.Math.Floor(x * 0.42m - 10602.13m);
                 st = st * kztab;
             }
 
             else
             {
-                st = System.Math.Floor(x * (decimal)0.45 - (decimal)18936.88);
+                st = System.Math.Floor(x * 0.45m - 18936.88m);
                 st = st * kztab;
             }
 

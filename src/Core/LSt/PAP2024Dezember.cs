@@ -152,7 +152,7 @@ namespace KompaktRechner.Core.LSt
 			{
 				// Without the childless surcharge, each counted child PVA lowers the employee care
 				// rate by 0.25 percentage points.
-				pvsatzan -= (decimal)PVA * 0.0025M;
+				pvsatzan -= PVA * 0.0025M;
 			}
 			w1stkl5 = 13279.0M;
 			w2stkl5 = 33380.0M;
@@ -231,9 +231,9 @@ namespace KompaktRechner.Core.LSt
 				{
 					// For a yearly period only the ZMVB months count; the flat cap and the
 					// supplement are prorated to those months, and the supplement is rounded up.
-					vbezb = VBEZM * (decimal)ZMVB + VBEZS;
-					hfvb = tab2[j] / 12M * (decimal)ZMVB;
-					fvbz = Math.Ceiling(tab3[j] / 12M * (decimal)ZMVB);
+					vbezb = VBEZM * ZMVB + VBEZS;
+					hfvb = tab2[j] / 12M * ZMVB;
+					fvbz = Math.Ceiling(tab3[j] / 12M * ZMVB);
 				}
 				else
 				{
@@ -594,7 +594,7 @@ namespace KompaktRechner.Core.LSt
 			}
 			else
 			{
-				x = Math.Floor(zve / (decimal)kztab);
+				x = Math.Floor(zve / kztab);
 			}
 			if (STKL < 5)
 			{
@@ -760,7 +760,7 @@ namespace KompaktRechner.Core.LSt
 			// In class 3 the splitting table (kztab 2) doubles the exemption limit. This scales
 			// the field itself, so the next MBERECH pass depends on LST resetting solzfrei between
 			// passes.
-			solzfrei *= (decimal)kztab;
+			solzfrei *= kztab;
 			if (jbmg > solzfrei)
 			{
 				solzj = jbmg * 5.5M / 100M;
@@ -974,7 +974,7 @@ namespace KompaktRechner.Core.LSt
 			}
 			else
 			{
-				x = solzszve / (decimal)kztab;
+				x = solzszve / kztab;
 				x = Math.Floor(x);
 			}
 			if (STKL < 5)
@@ -1132,7 +1132,7 @@ namespace KompaktRechner.Core.LSt
 			{
 				st = Math.Floor(x * 0.45M - 18936.88M);
 			}
-			st *= (decimal)kztab;
+			st *= kztab;
 		}
 
 		private void UPTAB24N()
@@ -1166,7 +1166,7 @@ namespace KompaktRechner.Core.LSt
 			{
 				st = Math.Floor(x * 0.45M - 18971.06M);
 			}
-			st *= (decimal)kztab;
+			st *= kztab;
 		}
 	}
 }

@@ -325,21 +325,21 @@ namespace KompaktRechner.Rechner.Einkommensteuer
             }
 
             // Einkommensteuer gesamt berechnen
-            var erwerb = zvek / (decimal)tarif.Splitting;
+            var erwerb = zvek / tarif.Splitting;
             // First call: tax on the full income; its marginal rate is saved in grenzbelastung
             // because the second call overwrites the engine's state.
             weiche.Weiche(erwerb, jahr);
-            this.Einkommensteuer = weiche.Einkommensteuer * (decimal)tarif.Splitting;
+            this.Einkommensteuer = weiche.Einkommensteuer * tarif.Splitting;
             var grenzbelastung = weiche.Grenzbelastung;
 
             EstVorAbzugKinderUndBetreuFB = this.Einkommensteuer;
 
             // Einkommensteuer ohne FB berechnen (Maßstabsteuer)
             BemessungsgrundlageMaßstabsteuer = Math.Max(zvek - Kinderfreibetrag - Betreuungsfreibetrag, 0m);
-            var erwerbOhneFB = BemessungsgrundlageMaßstabsteuer / (decimal)tarif.Splitting;
+            var erwerbOhneFB = BemessungsgrundlageMaßstabsteuer / tarif.Splitting;
             weiche.Weiche(erwerbOhneFB, jahr);
             // Rounded to whole euros, unlike the unrounded full-income tax above.
-            Maßstabsteuer = Math.Round(weiche.Einkommensteuer * (decimal)tarif.Splitting);
+            Maßstabsteuer = Math.Round(weiche.Einkommensteuer * tarif.Splitting);
 
             // Vergleich der Differenz mit Kindergeld
             DifferenzEinkommensteuer = EstVorAbzugKinderUndBetreuFB - Maßstabsteuer;
@@ -377,7 +377,7 @@ namespace KompaktRechner.Rechner.Einkommensteuer
                 // allowances, whatever the benefit comparison chose.
                 Solidaritätszuschlag = Math.Round(Maßstabsteuer * parameter.SolidaritätszuschlagSatz, 2, MidpointRounding.AwayFromZero);
                 // The exemption limit scales with the tariff, so under splitting it counts twice.
-                if (Maßstabsteuer <= solzFB * (decimal)tarif.Splitting)
+                if (Maßstabsteuer <= solzFB * tarif.Splitting)
                 {
                     Solidaritätszuschlag = 0m;
                 }
@@ -385,7 +385,7 @@ namespace KompaktRechner.Rechner.Einkommensteuer
                 // Reduction zone cap: the surcharge may not exceed the factor's percentage of the
                 // tax above the limit, floored to the cent. Example with limit 1000, factor 20,
                 // tax 1100: floor(100 × 20) / 100 = 20.00.
-                var maßstabsteuerKappung = Math.Floor((Maßstabsteuer - solzFB * (decimal)tarif.Splitting) * solzFaktor) / 100m;
+                var maßstabsteuerKappung = Math.Floor((Maßstabsteuer - solzFB * tarif.Splitting) * solzFaktor) / 100m;
                 if (Solidaritätszuschlag > maßstabsteuerKappung)
                 {
                     Solidaritätszuschlag = maßstabsteuerKappung;
@@ -430,7 +430,7 @@ namespace KompaktRechner.Rechner.Einkommensteuer
                     // Allowances chosen: the rate of the reduced income, plus the benefit spread
                     // over the income per splitting share, in percent points. zvek is non-zero
                     // here because the tax difference is positive.
-                    Grenzbelastung += Kindergeld * 100 / (decimal)tarif.Splitting / zvek;
+                    Grenzbelastung += Kindergeld * 100 / tarif.Splitting / zvek;
                 }
             }
 

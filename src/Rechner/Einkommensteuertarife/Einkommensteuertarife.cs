@@ -113,7 +113,7 @@ namespace KompaktRechner.Rechner.Einkommensteuertarife
         private void Ausgabe()
         {
             // Per-share income; every year rule below works on this value, not on zvek.
-            var erwerb = zvek / (decimal)tarif.Splitting;
+            var erwerb = zvek / tarif.Splitting;
 
             // Zusatztabelle für 1993, 1994, 1995
             upZTAB(erwerb);
@@ -152,10 +152,10 @@ namespace KompaktRechner.Rechner.Einkommensteuertarife
             if (jahr < 2004)
             {
                 MitTabelle = true;
-                TabelleVon = erwerb * (decimal)tarif.Splitting;
+                TabelleVon = erwerb * tarif.Splitting;
                 // Upper bound in whole units, inclusive; e.g. splitting 2, lower 10584, width 54:
                 // 21168 to 21168 + 108 − 1 = 21275.
-                TabelleBis = erwerb * (decimal)tarif.Splitting + tabstufe * (decimal)tarif.Splitting - 1;
+                TabelleBis = erwerb * tarif.Splitting + tabstufe * tarif.Splitting - 1;
             }
             else
             {
@@ -180,11 +180,11 @@ namespace KompaktRechner.Rechner.Einkommensteuertarife
 
             // Rounded to cents after scaling by the splitting factor, so splitting tax is exactly
             // twice the rounded-free per-share tax.
-            Einkommensteuer = Math.Round(weiche.Einkommensteuer * (decimal)tarif.Splitting, 2, MidpointRounding.AwayFromZero);
+            Einkommensteuer = Math.Round(weiche.Einkommensteuer * tarif.Splitting, 2, MidpointRounding.AwayFromZero);
             // Engine rates are in percent; this yields a fraction.
             Grenzbelastung = weiche.Grenzbelastung / 100;
             Tarifinfo = weiche.Tarifinfo;
-            Grundfreibetrag = weiche.Grundfreibetrag * (decimal)tarif.Splitting;
+            Grundfreibetrag = weiche.Grundfreibetrag * tarif.Splitting;
 
             // Guards against division by zero; negative incomes also give 0.
             if (zvek > 0)
@@ -229,7 +229,7 @@ namespace KompaktRechner.Rechner.Einkommensteuertarife
                 MitZusatzTabelle = true;
             }
             // The table value is per share; splitting doubles it.
-            GemilderteEinkommensteuer = steuerzusatz * (decimal)tarif.Splitting;
+            GemilderteEinkommensteuer = steuerzusatz * tarif.Splitting;
             // The tables return 100000 above their last bracket, so any value over 10000 marks
             // income beyond the table's range rather than a real amount.
             if (GemilderteEinkommensteuer > 10000)

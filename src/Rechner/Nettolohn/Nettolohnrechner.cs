@@ -859,7 +859,7 @@ namespace KompaktRechner.Rechner.Nettolohn
         {
             // The length of the pay period in days. Contribution ceilings and the transition-zone
             // formulas scale by this value over 30 or 360.
-            bemessungszeitraum = (decimal)lzz.Tage;
+            bemessungszeitraum = lzz.Tage;
             if (abweichendeSVBemGrdl == decimal.Zero)
             {
                 // A non-zero AbweichendeSVBemGrdl replaces the pay only as the social insurance
@@ -877,7 +877,7 @@ namespace KompaktRechner.Rechner.Nettolohn
             // divided by the number of days and results multiplied back. For all other period
             // types the divisor is 1. Amounts are handed over in cents, so they are multiplied by
             // 100.
-            decimal pTage = (decimal)(lzz.Lzz == 4 ? lzz.Tage : 1);
+            decimal pTage = lzz.Lzz == 4 ? lzz.Tage : 1;
             if (alsVersorgungsbezug)
             {
                 pa.RE4 = versorgungsbezug * HUNDERT / pTage;
