@@ -318,19 +318,19 @@ namespace KompaktRechner.Rechner.Lohnsteuerklassenwahl
             eingabe.AF = 0;
             eingabe.F = 1.0M;
 
-            // Order matters because pap is reused between reads. Index 2 is class IV with the
+            // Order matters because pap is reused between reads. IVFaktor is class IV with the
             // allowance cleared and is scaled by F later. LZZFREIB is restored before class V is
             // read.
             eingabe.STKL = StKl.III.Wert;
             pap.LST(eingabe);
-            Steuerbeträge1[0] = WertErmitteln(pap, 1);
+            Steuerbeträge1[III] = WertErmitteln(pap, 1);
             pap.STKL = StKl.IV.Wert;
-            Steuerbeträge1[1] = WertErmitteln(pap, 1);
+            Steuerbeträge1[IV] = WertErmitteln(pap, 1);
             pap.LZZFREIB = 0;
-            Steuerbeträge1[2] = WertErmitteln(pap, 1);
+            Steuerbeträge1[IVFaktor] = WertErmitteln(pap, 1);
             pap.STKL = StKl.V.Wert;
             pap.LZZFREIB = freibetrag1 * 100;
-            Steuerbeträge1[3] = WertErmitteln(pap, 1);
+            Steuerbeträge1[V] = WertErmitteln(pap, 1);
             eingabe.ZKF = 0;
 
 
@@ -402,14 +402,14 @@ namespace KompaktRechner.Rechner.Lohnsteuerklassenwahl
             // is applied below.
             eingabe2.STKL = StKl.III.Wert;
             pap.LST(eingabe2);
-            Steuerbeträge2[0] = WertErmitteln(pap, 2);
+            Steuerbeträge2[III] = WertErmitteln(pap, 2);
             pap.STKL = StKl.IV.Wert;
-            Steuerbeträge2[1] = WertErmitteln(pap, 2);
+            Steuerbeträge2[IV] = WertErmitteln(pap, 2);
             pap.LZZFREIB = 0;
-            Steuerbeträge2[2] = WertErmitteln(pap, 2);
+            Steuerbeträge2[IVFaktor] = WertErmitteln(pap, 2);
             pap.STKL = StKl.V.Wert;
             pap.LZZFREIB = freibetrag2 * 100;
-            Steuerbeträge2[3] = WertErmitteln(pap, 2);
+            Steuerbeträge2[V] = WertErmitteln(pap, 2);
 
             eingabe2.ZKF = 0;
             eingabe2.AF = 0;
@@ -449,15 +449,15 @@ namespace KompaktRechner.Rechner.Lohnsteuerklassenwahl
 
             // Only the class IV factor column is scaled, and this can only happen once F is known,
             // after both annual runs.
-            Steuerbeträge1[2] = Math.Round(Steuerbeträge1[2] * F, 2, MidpointRounding.AwayFromZero);
-            Steuerbeträge2[2] = Math.Round(Steuerbeträge2[2] * F, 2, MidpointRounding.AwayFromZero);
+            Steuerbeträge1[IVFaktor] = Math.Round(Steuerbeträge1[IVFaktor] * F, 2, MidpointRounding.AwayFromZero);
+            Steuerbeträge2[IVFaktor] = Math.Round(Steuerbeträge2[IVFaktor] * F, 2, MidpointRounding.AwayFromZero);
 
 
-            // Pairings: [0] IV/IV, [1] III/V, [2] V/III, [3] IV with factor on both sides.
-            SteuerbeträgeSumme[0] = Steuerbeträge1[1] + Steuerbeträge2[1];
-            SteuerbeträgeSumme[1] = Steuerbeträge1[0] + Steuerbeträge2[3];
-            SteuerbeträgeSumme[2] = Steuerbeträge1[3] + Steuerbeträge2[0];
-            SteuerbeträgeSumme[3] = Steuerbeträge1[2] + Steuerbeträge2[2];
+            // Pairings as spouse 1 / spouse 2; IVIVFaktor is IV with factor on both sides.
+            SteuerbeträgeSumme[IVIV] = Steuerbeträge1[IV] + Steuerbeträge2[IV];
+            SteuerbeträgeSumme[IIIV] = Steuerbeträge1[III] + Steuerbeträge2[V];
+            SteuerbeträgeSumme[VIII] = Steuerbeträge1[V] + Steuerbeträge2[III];
+            SteuerbeträgeSumme[IVIVFaktor] = Steuerbeträge1[IVFaktor] + Steuerbeträge2[IVFaktor];
 
             // Reset first so a recompute without a strict winner does not keep the previous
             // result.
@@ -468,21 +468,21 @@ namespace KompaktRechner.Rechner.Lohnsteuerklassenwahl
             // empty.
             if (F < 1)
             {
-                if (SteuerbeträgeSumme[1] < SteuerbeträgeSumme[2] && SteuerbeträgeSumme[1] < SteuerbeträgeSumme[3])
+                if (SteuerbeträgeSumme[IIIV] < SteuerbeträgeSumme[VIII] && SteuerbeträgeSumme[IIIV] < SteuerbeträgeSumme[IVIVFaktor])
                 {
                     GünstigsteKombination[0] = "StKl III";
                     GünstigsteKombination[1] = "StKl V";
                     return;
                 }
 
-                if (SteuerbeträgeSumme[2] < SteuerbeträgeSumme[1] && SteuerbeträgeSumme[2] < SteuerbeträgeSumme[3])
+                if (SteuerbeträgeSumme[VIII] < SteuerbeträgeSumme[IIIV] && SteuerbeträgeSumme[VIII] < SteuerbeträgeSumme[IVIVFaktor])
                 {
                     GünstigsteKombination[0] = "StKl V";
                     GünstigsteKombination[1] = "StKl III";
                     return;
                 }
 
-                if (SteuerbeträgeSumme[3] < SteuerbeträgeSumme[1] && SteuerbeträgeSumme[3] < SteuerbeträgeSumme[2])
+                if (SteuerbeträgeSumme[IVIVFaktor] < SteuerbeträgeSumme[IIIV] && SteuerbeträgeSumme[IVIVFaktor] < SteuerbeträgeSumme[VIII])
                 {
                     GünstigsteKombination[0] = "StKl IV - Faktor";
                     GünstigsteKombination[1] = "StKl IV - Faktor";
@@ -491,21 +491,21 @@ namespace KompaktRechner.Rechner.Lohnsteuerklassenwahl
             }
             else
             {
-                if (SteuerbeträgeSumme[1] < SteuerbeträgeSumme[2] && SteuerbeträgeSumme[1] < SteuerbeträgeSumme[0])
+                if (SteuerbeträgeSumme[IIIV] < SteuerbeträgeSumme[VIII] && SteuerbeträgeSumme[IIIV] < SteuerbeträgeSumme[IVIV])
                 {
                     GünstigsteKombination[0] = "StKl III";
                     GünstigsteKombination[1] = "StKl V";
                     return;
                 }
 
-                if (SteuerbeträgeSumme[2] < SteuerbeträgeSumme[1] && SteuerbeträgeSumme[2] < SteuerbeträgeSumme[0])
+                if (SteuerbeträgeSumme[VIII] < SteuerbeträgeSumme[IIIV] && SteuerbeträgeSumme[VIII] < SteuerbeträgeSumme[IVIV])
                 {
                     GünstigsteKombination[0] = "StKl V";
                     GünstigsteKombination[1] = "StKl III";
                     return;
                 }
 
-                if (SteuerbeträgeSumme[0] < SteuerbeträgeSumme[1] && SteuerbeträgeSumme[0] < SteuerbeträgeSumme[2])
+                if (SteuerbeträgeSumme[IVIV] < SteuerbeträgeSumme[IIIV] && SteuerbeträgeSumme[IVIV] < SteuerbeträgeSumme[VIII])
                 {
                     GünstigsteKombination[0] = "StKl IV";
                     GünstigsteKombination[1] = "StKl IV";

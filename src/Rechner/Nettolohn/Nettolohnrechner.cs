@@ -1052,13 +1052,13 @@ namespace KompaktRechner.Rechner.Nettolohn
             // set through U3Prozentsatz is replaced here.
             u3Prozentsatz = mitU3 ? param.U3 : decimal.Zero;
             // Lohnkosten
-            U1 = Math.Round(u1Prozentsatz * Beitragsbemessungsgrundlage[0], 2, MidpointRounding.AwayFromZero);
-            U2 = Math.Round(u2Prozentsatz * Beitragsbemessungsgrundlage[0], 2, MidpointRounding.AwayFromZero);
-            U3 = Math.Round(u3Prozentsatz * Beitragsbemessungsgrundlage[0], 2, MidpointRounding.AwayFromZero);
+            U1 = Math.Round(u1Prozentsatz * Beitragsbemessungsgrundlage[RV], 2, MidpointRounding.AwayFromZero);
+            U2 = Math.Round(u2Prozentsatz * Beitragsbemessungsgrundlage[RV], 2, MidpointRounding.AwayFromZero);
+            U3 = Math.Round(u3Prozentsatz * Beitragsbemessungsgrundlage[RV], 2, MidpointRounding.AwayFromZero);
             UGesamt = U1 + U2 + U3;
             // Labour cost adds the employer's social insurance share, the Zuschlag and the levies
             // to gross pay. Church tax and other deductions have no part in it.
-            Lohnkosten = brutto + SozialversicherungGesamt[1] + Zuschlag1 + UGesamt;
+            Lohnkosten = brutto + SozialversicherungGesamt[AGA] + Zuschlag1 + UGesamt;
         }
 
         /// <summary>
