@@ -28,7 +28,7 @@ namespace KompaktRechner.Rechner.Einkommensteuertarife
         /// </summary>
         public const int MIN_JAHR = 1958;
         public const int MAX_JAHR = 2025;
-        public static readonly string Name = string.Concat("Einkommensteuertarife ", MIN_JAHR, " - ", MAX_JAHR);
+        public static readonly string Name = "Einkommensteuertarife " + MIN_JAHR + " - " + MAX_JAHR;
 
         #region Felder Eingabe
 
