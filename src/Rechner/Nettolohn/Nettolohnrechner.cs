@@ -1153,7 +1153,7 @@ namespace KompaktRechner.Rechner.Nettolohn
                     {
                         SVMinijob(538m, _2000);
                     }
-                    else if (jahr > 2024 && entgelt < _2000)
+                    else if (jahr > jahr2024 && entgelt < _2000)
                     {
                         SVMinijob(556m, _2000);
                     }
